@@ -108,20 +108,23 @@ namespace RSSTray
             {
                 ListViewItem item = _lstItems.SelectedItems[0];
                 FeedEntity entity = (FeedEntity)item.Tag;
-                try
+                if (download)
                 {
-                    // Mono opens no link by its own shell, so there xdg-open is the handler.
-                    if (download && Environment.OSVersion.Platform == PlatformID.Unix)
-                        Process.Start("xdg-open", entity.link.ToString());
-                    else if (download)
-                        Process.Start(entity.link.ToString());
-                }
-                catch (Win32Exception ex)
-                {
-                    // No handler for the link: the item stays listed and the tray shows the error.
-                    Logger.writeLog(ex);
-                    frmMainManager.changeNotifyIconSettings(frmMainManager.notificationStatus.error, "Could not open the link");
-                    return;
+                    try
+                    {
+                        // Mono's shell opens no link, so there xdg-open is the system's handler.
+                        if (Environment.OSVersion.Platform == PlatformID.Unix)
+                            Process.Start("xdg-open", entity.link.ToString());
+                        else
+                            Process.Start(entity.link.ToString());
+                    }
+                    catch (Win32Exception ex)
+                    {
+                        // No handler for the link: the item stays listed and the tray shows the error.
+                        Logger.writeLog(ex);
+                        frmMainManager.changeNotifyIconSettings(frmMainManager.notificationStatus.error, "Could not open the link");
+                        return;
+                    }
                 }
                 FeedHistoryCache.addEntity(new FeedHistoryEntity(entity.title, !download, entity.link.ToString(), entity.pubDate, download));
                 item.Remove();
