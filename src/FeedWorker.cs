@@ -86,9 +86,9 @@ namespace RSSTray
 
         void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Result is null when DoWork threw something other than ExceptionBase; such a scan is
-            // silently dropped.
-            if (e.Result != null)
+            // When DoWork threw something other than ExceptionBase, Error holds it and reading Result
+            // would rethrow it; such a scan is silently dropped.
+            if (e.Error == null)
             {
                 feedScanResult result = (feedScanResult)e.Result;
 
@@ -108,11 +108,10 @@ namespace RSSTray
         {
             List<FeedEntity> feedList = new List<FeedEntity>();
             List<String> emptyFeeds = new List<string>();
-            try
+            // An ExceptionBase from a feed is logged and skips only that feed.
+            foreach (String feed in _configuration.FeedList)
             {
-                // An ExceptionBase from any feed ends the loop, so later feeds are skipped, but
-                // the items gathered so far are still returned.
-                foreach (String feed in _configuration.FeedList)
+                try
                 {
                     List<FeedEntity> feeds = _parser.parseRssFeed(feed);
                     if(feeds.Count < 1 ){
@@ -123,10 +122,10 @@ namespace RSSTray
                         feedList.Add(entity);
                     }
                 }
-            }
-            catch (ExceptionBase)
-            {
-
+                catch (ExceptionBase ex)
+                {
+                    Logger.writeLog(ex);
+                }
             }
             feedScanResult result = new feedScanResult();
             result.emptyFeeds = emptyFeeds;

@@ -70,6 +70,8 @@ namespace RSSTray.Tests
         public void scanListsTheFeedsItemsInTheRecentWindow()
         {
             RSSTrayConfig config = new RSSTrayConfig();
+            string missingUrl = new Uri(_feedFile + ".missing").ToString();
+            config.FeedList.Add(missingUrl);
             config.FeedList.Add(_feedUrl);
             startsScan(() => new FeedWorker(config, false).beginWork());
             ListView list = find<ListView>(WindowManager.RecentTorrentWindow, "lstItems");
@@ -77,6 +79,7 @@ namespace RSSTray.Tests
             while (list.Items.Count < 2 && watch.Elapsed.TotalSeconds < 20)
                 Application.DoEvents();
             Assert.Equal(new[] { "One", "Two" }, titles(list));
+            Assert.Contains("reading the feed " + missingUrl, File.ReadAllText(AppDomain.CurrentDomain.BaseDirectory + "RSSTray.log"));
         }
 
         [Fact]
