@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using RSSTray.ExceptionHandling;
@@ -27,7 +26,6 @@ namespace RSSTray
                 XPathNavigator navi = doc.CreateNavigator();
                 navi.MoveToFirstChild();
                 XPathNodeIterator iterator = navi.SelectDescendants("feed", "", false);
-                Hashtable hash = new Hashtable();
                 foreach (XPathNavigator subNav in iterator)
                 {
 
